@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+using System.Collections.Generic;
+
+public class LevelPackMenu : MonoBehaviour {
+
+	public List<GameObject> levelButtons;
+
+	public int packId;
+
+	public GameObject levelButtonPrefab;
+	public Transform levelButtonParent;
+
+	public List<Sprite> levelCovers;
+
+	[ContextMenu("CreateLevel")]
+	public void CreateLevel()	{
+		// highestLevel is an inclusive zero-based index, so a value of 9 creates ten buttons.
+		for (int i = 0; i <= PlayerData.levelPackInformation.levelPackInfo[packId].highestLevel; i++) {
+			GameObject t = Instantiate(levelButtonPrefab);
+			t.GetComponent<Transform>().SetParent(levelButtonParent);
+			levelButtons.Add(t);
+			// Labels are one-based: mission 0 shows "mission 1".
+			t.transform.FindChild("Text").GetComponent<Text>().text = "mission "+ (i+1).ToString();
+			t.transform.localScale = Vector3.one;
+			// Indexing by i assumes levelButtons was empty before this loop.
+			levelButtons[i].GetComponent<LevelButton>().mission = i;
+			levelButtons[i].GetComponent<LevelButton>().pack = packId;
+
+			levelButtons[i].GetComponent<Button>().onClick.AddListener(()=>{ 
+				gameObject.SetActive(false);
+				MenuController.instance.ActivateGarage();
+			});
+
+			// Each button gets a random cover, so covers differ every time the buttons are built.
+			t.transform.FindChild("Mask").GetChild(0).GetComponent<Image>().sprite = levelCovers[Random.Range(0,levelCovers.Count)];
+		}
+	}
+
+
+	public void ShowLevels()
+	{
+
+		if(levelButtons.Count == 0){
+			CreateLevel();
+		}
+
+		// Unlocks buttons 0 through currentHighestLevel, which must be below the button count.
+		// Debug builds unlock all of them.
+		int j = PlayerData.levelPackInformation.levelPackInfo [packId].currentHighestLevel;
+		if (Debug.isDebugBuild) {
+			j = levelButtons.Count - 1;
+		}
+			// Everything is locked first and the unlocked range is then reopened, so a lower value
+			// locks buttons again.
+			for (int i = 0; i <= levelButtons.Count - 1; i++) {
+				levelButtons [i].transform.FindChild ("Mask").FindChild ("Lock").GetComponent<Image> ().enabled = true;
+				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = new Color (1, 1, 1, 0.5f);
+				Button temp = levelButtons [i].GetComponent<Button> ();
+				temp.interactable = false;
+			}
+
+			for (int i = 0; i <= j; i++) {
+				levelButtons [i].transform.FindChild ("Mask").FindChild ("Lock").GetComponent<Image> ().enabled = false;
+				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
+				Button temp = levelButtons [i].GetComponent<Button> ();
+				temp.interactable = true;
+			}
+			PlayerData.missionPack = packId;
+
+	}
+
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+[RequireComponent(typeof(LoggingTruckManipulator))]
+public class LoggingTruckModification : Modifications {
+	/// <summary>
+	/// Replaces the base steerHelper change: the steering bonus goes to the manipulator divided by
+	/// 5, so 20 adds 4.
+	/// </summary>
+	protected override void DoModification ()
+	{
+		rcc.engineTorque += engineModification;
+		rcc.brake += brakeModification;
+		LoggingTruckManipulator traktor = gameObject.GetComponent<LoggingTruckManipulator>();
+		traktor.sensitivity += steerModification/5f;
+	}
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections;
+
+[RequireComponent(typeof(Collider))]
+public class ObjectBreaker : MonoBehaviour
+{
+	public UnityEngine.UI.Button winchButtonClose;
+    private const string COLLIDERTAG = "Tree";
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == COLLIDERTAG)
+        {
+
+			Rigidbody otherRigidBody = other.gameObject.GetComponent<Rigidbody>();
+
+			// A Rigidbody already present means the tree was broken before, so repeat hits are
+			// ignored.
+			if(otherRigidBody != null){
+				return;
+			}
+			other.gameObject.GetComponent<Collider>().enabled = true;
+
+
+			// The hit object's siblings are moved under it so they move with the new body.
+			var num = other.gameObject.transform.GetSiblingIndex();
+			for (int i = 0; i < other.gameObject.transform.parent.GetChildCount(); i++)
+			{
+				if (num != i)
+				{
+					Transform a = other.gameObject.transform.parent.GetChild(i);
+					a.SetParent(other.gameObject.transform);
+				}
+			}
+
+			otherRigidBody = other.gameObject.AddComponent<Rigidbody>();
+			// Adds a 2000 mass body, closes the winch through its button, then schedules cleanup.
+			otherRigidBody.mass = 2000;
+			winchButtonClose.onClick.Invoke();
+			StartCoroutine(Destroy(otherRigidBody,other.gameObject.GetComponent<Collider>()));
+		}
+    }
+
+	/// <summary>
+	/// After five seconds the Rigidbody and collider are both removed, leaving the tree where it
+	/// came to rest.
+	/// </summary>
+	IEnumerator Destroy(Rigidbody rb , Collider col){
+		yield return new WaitForSeconds(5);
+		Destroy(rb);
+		Destroy(col);
+	}
+
+	private void OnTriggerExit(Collider other)
+	{
+
+	}
+}

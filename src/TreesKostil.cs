@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class TreesKostil : MonoBehaviour {
+	public Transform treesContainer;
+	public GameObject log;
+	void Start () {
+		// The list includes this object's own Transform. Every entry gets its colliders disabled
+		// and is moved under a new "Tree N" parent.
+		Transform[] childTransforms = gameObject.GetComponentsInChildren<Transform>();
+		int kostil = 0;
+		foreach(var childTransform in childTransforms){
+			
+			Collider[] childColliders = childTransform.GetComponentsInChildren<Collider>();
+			if(childColliders.Length >0){
+				foreach(Collider childCollider in childColliders){
+					childCollider.enabled = false;
+				}
+			}
+			
+			GameObject par = new GameObject("Tree "+kostil++);
+			par.transform.position = new Vector3(childTransform.transform.position.x , childTransform.transform.position.y ,childTransform.transform.position.z);
+			// One log copy is placed at each tree's position, rotated -90 degrees on X, and shares
+			// that tree's parent.
+			var instantedLog = Instantiate(log,par.transform.position, Quaternion.Euler(-90f,0f,0f));
+			par.transform.SetParent(treesContainer);
+			childTransform.transform.SetParent(par.transform);
+			instantedLog.transform.SetParent(par.transform);
+		}
+
+	}
+}
