@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[RequireComponent(typeof(LoggingTruckManipulator))]
+[RequireComponent(typeof(Manipulator))]
 public class LoggingTruckModification : Modifications {
 	/// <summary>
 	/// Replaces the base steerHelper change: the steering bonus goes to the manipulator divided by
@@ -10,7 +10,7 @@ public class LoggingTruckModification : Modifications {
 	{
 		rcc.engineTorque += engineModification;
 		rcc.brake += brakeModification;
-		LoggingTruckManipulator traktor = gameObject.GetComponent<LoggingTruckManipulator>();
+		Manipulator traktor = gameObject.GetComponent<Manipulator>();
 		traktor.sensitivity += steerModification/5f;
 	}
 }

@@ -75,4 +75,9 @@ public class MissionaPoints : MonoBehaviour
             return null;
         }
     }
+
+    public Transform this[PointType Key]
+    {
+        get { return this[((int)Key).ToString()]; }
+    }
 }

@@ -49,7 +49,7 @@ public class TaskController : MonoBehaviour
     public GameObject       FiishPrefab;
     public TargetArrow      targetArrow;
     public DamageController damage;
-    public MissionPointsContainer MP;
+    public MissionaPoints MP;
 	public Task[]			career;
 	public Task 			currentTask;
     public Action           MissionCompleted = null;
