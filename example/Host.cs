@@ -229,6 +229,9 @@ public class Host
     public static string Show()
     {
         var screen = new System.Text.StringBuilder();
+        GameObject player = GameObject.FindGameObjectWithTag("Player");
+        if (player != null)
+            screen.AppendLine("Player: " + player.name + " at " + player.transform.position);
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
         {
             if (text.enabled && !string.IsNullOrEmpty(text.text))
@@ -484,13 +487,13 @@ public class Host
         upgrades.towButton = MakeButton("Steering", upgrades.transform, upgrades, "UpgradeSteering");
         upgrades.goldEngineText = MakeText("Price", upgrades.engineButton.transform);
         upgrades.engineUpText = MakeText("Bonus", upgrades.engineButton.transform);
-        upgrades.engineLevelText = MakeText("Engine", upgrades.transform);
+        upgrades.engineLevelText = MakeText("EngineLevel", upgrades.transform);
         upgrades.goldBreaksText = MakeText("Price", upgrades.breaksButton.transform);
         upgrades.breaksUpText = MakeText("Bonus", upgrades.breaksButton.transform);
-        upgrades.breaksLevelText = MakeText("Brakes", upgrades.transform);
+        upgrades.breaksLevelText = MakeText("BrakesLevel", upgrades.transform);
         upgrades.goldSteerText = MakeText("Price", upgrades.towButton.transform);
         upgrades.steerUpText = MakeText("Bonus", upgrades.towButton.transform);
-        upgrades.steerLevelText = MakeText("Steering", upgrades.transform);
+        upgrades.steerLevelText = MakeText("SteeringLevel", upgrades.transform);
 
         AddLoading(canvas);
     }
@@ -516,9 +519,7 @@ public class Host
 
         GameObject finish = Make("Finish", world, true, "Finish");
         finish.AddComponent<BoxCollider>().isTrigger = true;
-        finish.AddComponent<MeshRenderer>();
         finish.AddComponent<FinishMission>();
-        finish.AddComponent<PlayerCloseToTarget>();
 
         GameObject bot = Make("BotCar", world, false, "CarToEvacuate");
         bot.transform.position = new Vector3(100, 0, -10);
@@ -534,8 +535,9 @@ public class Host
         Trigger<GameOver>("Water", world, 300, -2, 0);
         Trigger<SnowTrigger>("Snow", world, 200, 0, 0);
         Checkpoint checkpoint = Trigger<Checkpoint>("Checkpoint", world, 150, 0, 0);
-        Transform checkpointTarget = Make("CheckpointTarget", world, false).transform;
-        checkpointTarget.position = new Vector3(180, 0, 0);
+        Transform checkpointTarget = Trigger<PlayerCloseToTarget>("CheckpointTarget", world, 180, 0, 0).transform;
+        checkpointTarget.gameObject.AddComponent<MeshRenderer>();
+        checkpointTarget.gameObject.SetActive(false);
         typeof(Checkpoint).GetField("newTarget", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(checkpoint, checkpointTarget);
         SetNewTarget delivery = Make("DeliveryTarget", world).AddComponent<SetNewTarget>();
         Transform deliveryPoint = Make("DeliveryPoint", world, false).transform;

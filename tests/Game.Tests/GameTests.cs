@@ -336,17 +336,16 @@ public class GameTests
         Assert.Equal(GameObject.Find("World/CheckpointTarget").transform.position, GameManager.instance.taskController.transform.position);
         Assert.Null(GameObject.Find("World/Checkpoint"));
 
-        host.Run("enter Player Finish");
-        Assert.False(GameObject.Find("World/Finish").GetComponent<MeshRenderer>().enabled);
-        host.Run("exit Player Finish");
-        Assert.True(GameObject.Find("World/Finish").GetComponent<MeshRenderer>().enabled);
+        host.Run("enter Player CheckpointTarget");
+        Assert.False(GameObject.Find("World/CheckpointTarget").GetComponent<MeshRenderer>().enabled);
+        host.Run("exit Player CheckpointTarget");
+        Assert.True(GameObject.Find("World/CheckpointTarget").GetComponent<MeshRenderer>().enabled);
 
         host.Run("enter Player Snow");
         Assert.True(GameManager.instance.inDirt);
         host.Run("exit Player Snow");
         Assert.False(GameManager.instance.inDirt);
 
-        host.Run("wait 0.1");
         Transform arrow = GameObject.Find("World/TargetArrow").transform;
         Vector3 toFinish = (GameObject.Find("World/Finish").transform.position - arrow.position).normalized;
         Assert.True(Vector3.Distance(toFinish, arrow.forward) < 0.01f);

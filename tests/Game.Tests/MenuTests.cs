@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class MenuTests
 {
@@ -138,8 +139,8 @@ public class MenuTests
         host.Run("click Canvas/Garage/Upgrades/Engine", "click Canvas/Garage/Upgrades/Brakes");
         Assert.Equal(2000 - 300 - 300, PlayerData.Gold);
         Assert.Contains("Canvas/Garage/Upgrades/Engine/Price: 350", Play.Screen);
-        Assert.Contains("Canvas/Garage/Upgrades/Engine: 120", Play.Screen);
-        Assert.Contains("Canvas/Garage/Upgrades/Brakes: 65", Play.Screen);
+        Assert.Contains("Canvas/Garage/Upgrades/EngineLevel: 120", Play.Screen);
+        Assert.Contains("Canvas/Garage/Upgrades/BrakesLevel: 65", Play.Screen);
 
         PlayerData.Gold = 0;
         host.Run("click Canvas/Garage/Upgrades/Steering");
@@ -169,27 +170,35 @@ public class MenuTests
     [Fact]
     public void DlcDownloadsThenPlaysTheSceneInItsBundle()
     {
-        Host host = Play.Start();
-        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download", "wait 0.5");
+        Host host = Play.Start(development: true);
+        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download");
+        Play.WaitUntil(() => Play.Screen.Contains("Canvas/LevelPacks/DLC/BytesText: Recieved : Completed"));
 
         Assert.True(File.Exists(Path.Combine(Play.DataPath, "dlc", "dlc_pack")));
-        Assert.Contains("Canvas/LevelPacks/DLC/BytesText: Recieved : Completed", Play.Screen);
-        Assert.False(Play.Find<Button>("Canvas/LevelPacks/DLC/Play").interactable);
-
+        Assert.Equal(100f, typeof(DLCSystem.DLCDownloader).GetField("progress", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<DLCSystem.DLCDownloader>()));
+        host.Run("click Canvas/LevelPacks/DLC/Play");
+        Play.Level(2, 0).onClick.Invoke();
         string loaded = null;
-        SceneManager.sceneLoaded += (scene, mode) => loaded = scene.name;
-        host = Play.StartMission(2, 0);
+        SceneManager.sceneLoaded += (scene, mode) => loaded = scene.path;
+        host.Run("click Canvas/Garage/Buy", "click Canvas/Garage/Go", "wait 0.5");
+
         Assert.Equal(Host.DLCScenePath, loaded);
         Assert.NotNull(GameManager.instance);
     }
 
     [Fact]
-    public void DlcPackOpensOnceThePreviousPackHasFiveMissions()
+    public void DlcPackOpensOnlyOnceThePreviousPackHasFiveMissions()
     {
         Host host = Play.Start();
-        PlayerData.levelPackInformation.levelPackInfo[1].currentHighestLevel = 5;
-        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download", "wait 0.5", "click Canvas/LevelPacks/DLC/Play");
+        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download");
+        Play.WaitUntil(() => Play.Screen.Contains("Recieved : Completed"));
+        Assert.False(Play.Find<Button>("Canvas/LevelPacks/DLC/Play").interactable);
 
+        host = Play.Start();
+        PlayerData.levelPackInformation.levelPackInfo[1].currentHighestLevel = 5;
+        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download");
+        Play.WaitUntil(() => Play.Screen.Contains("Recieved : Completed"));
+        host.Run("click Canvas/LevelPacks/DLC/Play");
         Assert.True(Play.Level(2, 0).interactable);
     }
 
@@ -197,9 +206,9 @@ public class MenuTests
     public void CancelledDownloadSaysCanceled()
     {
         Host host = Play.Start();
-        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download", "click Canvas/LevelPacks/DLC/DownloadFrame/Cancel", "wait 0.5");
+        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download", "click Canvas/LevelPacks/DLC/DownloadFrame/Cancel");
+        Play.WaitUntil(() => Play.Screen.Contains("Canvas/LevelPacks/DLC/BytesText: Canceled"));
 
-        Assert.Contains("Canvas/LevelPacks/DLC/BytesText: Canceled", Play.Screen);
         Assert.NotNull(GameObject.Find("Canvas/LevelPacks/DLC/Download"));
     }
 

@@ -48,12 +48,22 @@ public static class Play
     {
         Host host = Start(development);
         host.Run("click Canvas/MainMenu/Play");
-        if (pack == 2)
-            host.Run("click Canvas/LevelPacks/DLC/Download", "wait 0.5", "click Canvas/LevelPacks/DLC/Play");
         Assert.True(Level(pack, mission).interactable);
         Level(pack, mission).onClick.Invoke();
         host.Run("click Canvas/Garage/Buy", "click Canvas/Garage/Go", "wait 0.5");
         return host;
+    }
+
+    /// <summary>Frames until the condition holds; a download finishes in real time.</summary>
+    public static void WaitUntil(Func<bool> condition)
+    {
+        DateTime end = DateTime.Now.AddSeconds(10);
+        while (!condition() && DateTime.Now < end)
+        {
+            StandIn.Frame();
+            System.Threading.Thread.Sleep(5);
+        }
+        Assert.True(condition());
     }
 
     public static UnityEngine.UI.Button Level(int pack, int mission)
