@@ -474,7 +474,7 @@ public class Host
         garage.goButton = MakeButton("Go", garage.transform, garage, "ClickButtonBuy").gameObject;
         garage.buyTextObject = Make("BuyText", garage.transform);
         garage.CostText = MakeText("Cost", garage.buyTextObject.transform);
-        garage.MoneyText = MakeText("Money", garage.transform);
+        garage.MoneyText = MakeText("Money", Make("TopBar", canvas).transform);
         MakeButton("Cheat", garage.transform, garage, "ClickButtonCheat");
         garage.loadingBack = Make("LoadingBack", canvas, false);
 

@@ -17,6 +17,7 @@ public class MenuController : MonoBehaviour
         instance = this;
         carType = PlayerData.carInformation.currentCar.type;
         garage.Init();
+        garage.UpdateMoney();
     }
 
     public void OpenLevels()
