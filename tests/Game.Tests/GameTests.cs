@@ -87,7 +87,7 @@ public class GameTests
     }
 
     [Fact]
-    public void RewardsRiseWithTheMission()
+    public void RewardsRiseWithTheMissionAndOddMissionsFromSevenAskForARating()
     {
         Host host = Play.StartMission(1, 1);
         var rewards = new[] { 3, 500, 4, 750, 7, 1000, 14, 1300, 20, 1500, 25, 1800 };
@@ -95,8 +95,9 @@ public class GameTests
         {
             int gold = PlayerData.Gold;
             PlayerData.missionLevel = rewards[i];
-            GameManager.instance.taskController.CompleteMission();
+            string output = Play.Output(() => GameManager.instance.taskController.CompleteMission());
             Assert.Equal(gold + rewards[i + 1], PlayerData.Gold);
+            Assert.Equal(rewards[i] == 7 || rewards[i] == 25, output.Contains("Rate us"));
         }
     }
 

@@ -216,19 +216,9 @@ public class MenuTests
     public void StoreLinksOpenTheVendorsPages()
     {
         Host host = Play.Start();
-        var output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            host.Run("click Canvas/MainMenu/FreeGames", "click Canvas/MainMenu/RateUs");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        string output = Play.Output(() => host.Run("click Canvas/MainMenu/FreeGames", "click Canvas/MainMenu/RateUs"));
 
-        Assert.Contains("https://itunes.apple.com/ru/search?term=Vendor+Alpha&media=software&lang=ru", output.ToString());
-        Assert.Contains("https://itunes.apple.com/ru/app/com.vendoralpha.towtruck", output.ToString());
+        Assert.Contains("https://itunes.apple.com/ru/search?term=Vendor+Alpha&media=software&lang=ru", output);
+        Assert.Contains("https://itunes.apple.com/ru/app/com.vendoralpha.towtruck", output);
     }
 }

@@ -71,6 +71,23 @@ public static class Play
         return GameObject.Find("Canvas/LevelPacks/Pack" + pack + "/Levels").transform.GetChild(mission).GetComponent<UnityEngine.UI.Button>();
     }
 
+    /// <summary>What the action printed (the stand-ins print ads, prompts and URLs).</summary>
+    public static string Output(Action action)
+    {
+        var output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return output.ToString();
+    }
+
     public static string Screen
     {
         get { return Host.Show(); }
