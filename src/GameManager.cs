@@ -184,9 +184,7 @@ public class GameManager : MonoBehaviour
         }
 
         var dirtParticle = playerCar.transform.FindChild("DirtParticles");
-        // The loop stops at childCount - 1, so the last child of DirtParticles is never activated
-        // here.
-        for (int i = 0; i < dirtParticle.childCount - 1; i++)
+        for (int i = 0; i < dirtParticle.childCount; i++)
         {
             dirtParticle.GetChild(i).gameObject.SetActive(true);
         }
@@ -308,9 +306,9 @@ public class GameManager : MonoBehaviour
         MIBEVO_Show.Instance.ShowNow(); 
         Pause();
 
-        // Unlocks the next level only when this mission is the frontier level (currentHighestLevel
-        // - 1) and the pack is not already at its last level.
-        if (PlayerData.missionLevel + 1 == PlayerData.levelPackInformation.CurrentLevelPackInfo.currentHighestLevel
+        // Unlocks the next level only when this mission is the frontier level (currentHighestLevel)
+        // and the pack is not already at its last level.
+        if (PlayerData.missionLevel == PlayerData.levelPackInformation.CurrentLevelPackInfo.currentHighestLevel
             && PlayerData.missionLevel < PlayerData.levelPackInformation.CurrentLevelPackInfo.highestLevel)
             PlayerData.levelPackInformation.CurrentLevelPackInfo.currentHighestLevel++;
 

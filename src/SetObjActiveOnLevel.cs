@@ -13,8 +13,8 @@ public class SetObjActiveOnLevel : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides every mission object, then shows only the one for the current mission level (1-based),
-    /// so level 3 shows setActiveObj[2].
+    /// Hides every mission object, then shows only the one for the current mission level, so level 2
+    /// (the button "mission 3") shows setActiveObj[2].
     /// </summary>
     public void Init()
     {
@@ -24,11 +24,10 @@ public class SetObjActiveOnLevel : MonoBehaviour
                 go.SetActive(false);
         }
 
-        // Skips when there are no objects or the level is beyond the array; level 0 or below would
-        // index out of range.
-        if (setActiveObj.Length > 0 && setActiveObj.Length >= PlayerData.missionLevel)
-            if (setActiveObj[PlayerData.missionLevel - 1] != null)
-                setActiveObj[PlayerData.missionLevel - 1].SetActive(true);
+        // Skips when there are no objects or the level is beyond the array.
+        if (setActiveObj.Length > 0 && setActiveObj.Length > PlayerData.missionLevel)
+            if (setActiveObj[PlayerData.missionLevel] != null)
+                setActiveObj[PlayerData.missionLevel].SetActive(true);
 
     }
 

@@ -169,10 +169,10 @@ public class ComponentTests
         GameObject holder = Make("Missions", null, false);
         SetObjActiveOnLevel levels = holder.AddComponent<SetObjActiveOnLevel>();
         levels.setActiveObj = objects;
-        PlayerData.missionLevel = 2;
+        PlayerData.missionLevel = 0;
         holder.SetActive(true);
-        Assert.Equal(new[] { false, true, false }, objects.Select(o => o.activeSelf));
-        PlayerData.missionLevel = 4;
+        Assert.Equal(new[] { true, false, false }, objects.Select(o => o.activeSelf));
+        PlayerData.missionLevel = 3;
         levels.Init();
         Assert.DoesNotContain(objects, o => o.activeSelf);
 

@@ -20,6 +20,7 @@ public class GameTests
         Assert.Null(GameObject.Find("Canvas/TowGUI/Crane"));
         Assert.NotNull(GameObject.Find("Canvas/TowGUI/RopeWinch"));
         Assert.True(truck.GetComponent<RCCCarControllerV2>().enabled);
+        Assert.All(truck.transform.Find("DirtParticles").Cast<Transform>(), dirt => Assert.True(dirt.gameObject.activeSelf));
         Assert.Same(truck.transform, Object.FindObjectOfType<RCCCarCamera>().playerCar);
     }
 
@@ -110,7 +111,7 @@ public class GameTests
 
         host.Run("click Canvas/WinScreen/Restart", "wait 0.5");
         PlayerData.levelPackInformation.levelPackInfo[1].currentHighestLevel = 5;
-        PlayerData.missionLevel = 2;
+        PlayerData.missionLevel = 4;
         GameManager.instance.taskController.CompleteMission();
         Assert.Equal(5, PlayerData.levelPackInformation.levelPackInfo[1].currentHighestLevel);
     }
