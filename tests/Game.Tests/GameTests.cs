@@ -25,7 +25,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SteeringTypesSwitchTheControls()
+    public void SteeringTypesSwitchTheControlsAndHoldOnTheNextStart()
     {
         Host host = Play.StartMission(1, 1);
         RCCCarControllerV2 rcc = Play.Truck.GetComponent<RCCCarControllerV2>();
@@ -37,6 +37,11 @@ public class GameTests
         host.Run("click Canvas/CommonGUI/Steer3");
         Assert.True(!rcc.steeringWheelControl && !rcc.useAccelerometerForSteer);
         Assert.Equal(3, PlayerData.steeringType);
+
+        host.Run("click Canvas/CommonGUI/Steer2");
+        GameManager.instance.Restart();
+        host.Run("wait 0.5");
+        Assert.True(Play.Truck.GetComponent<RCCCarControllerV2>().useAccelerometerForSteer);
     }
 
     [Fact]
