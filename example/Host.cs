@@ -260,6 +260,12 @@ public class Host
         return gameObject;
     }
 
+    /// <summary>A [SerializeField] private field, as the inspector sets it.</summary>
+    static void Serialized(Component component, string field, object value)
+    {
+        component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
+    }
+
     static Text MakeText(string name, Transform parent, string words = "")
     {
         Text text = Make(name, parent).AddComponent<Text>();
@@ -360,7 +366,7 @@ public class Host
         tow.towTipLeft = Trigger<Tow>("TowTipLeft", root.transform, -0.5f, 0.3f, -3);
         tow.towTipRight = Trigger<Tow>("TowTipRight", root.transform, 0.5f, 0.3f, -3);
         GameObject towCollider = Make("TowCollider", root.transform);
-        typeof(TowController).GetField("towCollider", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(tow, towCollider.AddComponent<BoxCollider>());
+        Serialized(tow, "towCollider", towCollider.AddComponent<BoxCollider>());
         root.AddComponent<TowGear>();
 
         Manipulator manipulator = root.AddComponent<Manipulator>();
@@ -456,7 +462,7 @@ public class Host
         downloader.onBundleLoaded = new UnityEngine.Events.UnityEvent();
         downloader.onError = new UnityEngine.Events.UnityEvent();
         SampleLoadScene sample = downloader.gameObject.AddComponent<SampleLoadScene>();
-        typeof(SampleLoadScene).GetField("bundleName", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(sample, "dlc_pack");
+        Serialized(sample, "bundleName", "dlc_pack");
         downloader.onBundleLoaded.AddPersistentListener(sample, "StartLoadScene");
 
         GarageMenu garage = Make("Garage", canvas, false).AddComponent<GarageMenu>();
@@ -538,11 +544,11 @@ public class Host
         Transform checkpointTarget = Trigger<PlayerCloseToTarget>("CheckpointTarget", world, 180, 0, 0).transform;
         checkpointTarget.gameObject.AddComponent<MeshRenderer>();
         checkpointTarget.gameObject.SetActive(false);
-        typeof(Checkpoint).GetField("newTarget", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(checkpoint, checkpointTarget);
+        Serialized(checkpoint, "newTarget", checkpointTarget);
         SetNewTarget delivery = Make("DeliveryTarget", world).AddComponent<SetNewTarget>();
         Transform deliveryPoint = Make("DeliveryPoint", world, false).transform;
         deliveryPoint.position = points[PointType.Farm].position;
-        typeof(SetNewTarget).GetField("newTarget", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(delivery, deliveryPoint);
+        Serialized(delivery, "newTarget", deliveryPoint);
         Transform respawns = Make("Respawns", world).transform;
         Transform[] resPoints = { Point("Respawn1", respawns, 0, 1, 0), Point("Respawn2", respawns, 400, 1, 0) };
 
@@ -601,7 +607,7 @@ public class Host
         game.textManager = Make("TextManager", canvas).AddComponent<TextManager>();
         GameObject message = Make("Message", canvas, false);
         MakeText("Text", message.transform);
-        typeof(TextManager).GetField("textObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(game.textManager, message);
+        Serialized(game.textManager, "textObject", message);
 
         Transform timers = Make("Timers", canvas).transform;
         game.timer = Make("Timer", timers).AddComponent<Timer>();
@@ -636,7 +642,7 @@ public class Host
         GameObject map = Make("Map", canvas);
         Popup popup = map.AddComponent<Popup>();
         popup.closeOnAwake = true;
-        typeof(Popup).GetField("Name", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popup, "Map");
+        Serialized(popup, "Name", "Map");
         GameObject mapBack = Make("Back", map.transform);
         MapPopup mapPopup = map.AddComponent<MapPopup>();
         mapPopup.MapCamera = Make("MapCamera", world).AddComponent<Camera>();
