@@ -121,9 +121,19 @@ public class Host
         return float.Parse(word, CultureInfo.InvariantCulture);
     }
 
-    /// <summary>A GameObject.Find path, else a tag.</summary>
+    /// <summary>A GameObject.Find path, else a tag; a last segment NAME#N is the Nth child named NAME.</summary>
     public static GameObject Find(string path)
     {
+        int hash = path.LastIndexOf('#'), slash = path.LastIndexOf('/');
+        int nth;
+        if (hash > slash && slash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+        {
+            string name = path.Substring(slash + 1, hash - slash - 1);
+            Transform child = Find(path.Substring(0, slash)).transform.Cast<Transform>().Where(c => c.name == name).ElementAtOrDefault(nth - 1);
+            if (child == null)
+                throw new NotFoundException("nothing at " + path);
+            return child.gameObject;
+        }
         GameObject found = GameObject.Find(path);
         if (found == null)
             found = GameObject.FindGameObjectWithTag(path);
@@ -481,7 +491,7 @@ public class Host
         garage.buyTextObject = Make("BuyText", garage.transform);
         garage.CostText = MakeText("Cost", garage.buyTextObject.transform);
         garage.MoneyText = MakeText("Money", Make("TopBar", canvas).transform);
-        MakeButton("Cheat", garage.transform, garage, "ClickButtonCheat");
+        MakeButton("Cheat", garage.transform, garage, "ClickButtonCheat").onClick.AddPersistentListener(garage, "UpdateMoney");
         garage.loadingBack = Make("LoadingBack", canvas, false);
 
         UpgradeController upgrades = Make("Upgrades", garage.transform).AddComponent<UpgradeController>();

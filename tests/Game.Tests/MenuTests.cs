@@ -87,6 +87,22 @@ public class MenuTests
     }
 
     [Fact]
+    public void ALockedMissionRefusesTheTapUntilADevelopmentBuild()
+    {
+        string tap = "click Canvas/LevelPacks/Pack1/Levels/LevelButton(Clone)#2";
+        Host host = Play.Start();
+        host.Run("click Canvas/MainMenu/Play");
+        Assert.Contains(tap.Substring(6) + " is not clickable", Play.Output(() => host.Run(tap)));
+        Assert.Null(GameObject.Find("Canvas/Garage"));
+
+        host = Play.Start(development: true);
+        host.Run("click Canvas/MainMenu/Play", tap, "click Canvas/Garage/Buy", "click Canvas/Garage/Go", "wait 0.5");
+
+        Assert.Equal(1, PlayerData.missionLevel);
+        Assert.Contains("Canvas/Message/Text: Drive to the bridge.", Play.Screen);
+    }
+
+    [Fact]
     public void GarageBuysWithEnoughGoldAndStartsTheMission()
     {
         Host host = Play.Start();
@@ -125,6 +141,7 @@ public class MenuTests
         Assert.Equal(CarType.RedPickup, MenuController.instance.carType);
         host.Run("click Canvas/Garage/Cheat");
         Assert.Equal(13000, PlayerData.Gold);
+        Assert.Contains("Canvas/TopBar/Money: 13000", Play.Screen);
     }
 
     [Fact]
