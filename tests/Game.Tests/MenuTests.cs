@@ -89,10 +89,10 @@ public class MenuTests
     [Fact]
     public void ALockedMissionRefusesTheTapUntilADevelopmentBuild()
     {
-        string tap = "click Canvas/LevelPacks/Pack1/Levels/LevelButton(Clone)#2";
+        string mission2 = "Canvas/LevelPacks/Pack1/Levels/LevelButton(Clone)#2", tap = "click " + mission2;
         Host host = Play.Start();
         host.Run("click Canvas/MainMenu/Play");
-        Assert.Contains(tap.Substring(6) + " is not clickable", Play.Output(() => host.Run(tap)));
+        Assert.Contains(mission2 + " is not clickable", Play.Output(() => host.Run(tap)));
         Assert.Null(GameObject.Find("Canvas/Garage"));
 
         host = Play.Start(development: true);
