@@ -216,9 +216,9 @@ public class Host
                 foreach (MethodInfo method in type.GetMethods(all | BindingFlags.DeclaredOnly))
                 {
                     ContextMenu menu = method.GetCustomAttribute<ContextMenu>();
-                    if (menu == null || menu.menuItem.Trim() != item)
+                    if (menu == null || menu.menuItem.Trim() != item || method.GetParameters().Length > 0)
                         continue;
-                    method.Invoke(behaviour, method.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+                    method.Invoke(behaviour, null);
                     ran = true;
                 }
                 foreach (FieldInfo field in type.GetFields(all | BindingFlags.DeclaredOnly))

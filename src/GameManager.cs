@@ -125,9 +125,10 @@ public class GameManager : MonoBehaviour
         Time.timeScale = 1;
     }
 
+    Action showGold;
+
     /// <summary>
-    /// The lambda below is never unsubscribed, so it outlives this scene; the null check on
-    /// moneyText keeps it from writing to a destroyed label.
+    /// The gold label follows PlayerData.OnGoldChanged until OnDestroy unsubscribes it.
     /// </summary>
     void Start()
     {
@@ -138,15 +139,22 @@ public class GameManager : MonoBehaviour
         PlayerData.instance.LoadData();
         moneyText.text = PlayerData.Gold.ToString();
 
-        PlayerData.OnGoldChanged += () =>
+        showGold = () =>
         {
             if (moneyText != null)
                 moneyText.text = PlayerData.Gold.ToString();
         };
+        PlayerData.OnGoldChanged += showGold;
 
 
         // Runs in Start because playerTransform is only assigned during ChooseCar in Awake.
         SetStereringType(PlayerData.steeringType);
+    }
+
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+        PlayerData.OnGoldChanged -= showGold;
     }
 
     /// <summary>

@@ -30,8 +30,14 @@ public class KostilBody : MonoBehaviour
         carEv = GetComponent<CarEvacuation>();
         SelfRigidbody = GetComponent<Rigidbody>();
         currentVel = SelfRigidbody.velocity;
+        oldVelosVector3 = SelfRigidbody.velocity;
 
         StartCoroutine(updte());
+    }
+
+    void OnDisable()
+    {
+        StopAllCoroutines();
     }
 
     IEnumerator updte()
@@ -39,7 +45,6 @@ public class KostilBody : MonoBehaviour
         while (true)
         {
             curentVelosVector3 = SelfRigidbody.velocity;
-            yield return new WaitForFixedUpdate();
 
             var distansDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
             // A change above RangeLimitChange scales the previous velocity by downChange, and a

@@ -30,6 +30,7 @@ public class MapPopup : MonoBehaviour {
 
 	public void Show(){
 		popup.Show();
+		MapCamera.enabled = true;
 		Player = GameManager.instance.playerTransform;
 		// The target is found by the "Finish" tag each time the map opens, so one such object must
 		// exist.

@@ -21,9 +21,10 @@ public class ObjectBreaker : MonoBehaviour
 			other.gameObject.GetComponent<Collider>().enabled = true;
 
 
-			// The hit object's siblings are moved under it so they move with the new body.
+			// The hit object's siblings are moved under it so they move with the new body; walking
+			// from the last one down keeps the indexes still to visit, and num, in place.
 			var num = other.gameObject.transform.GetSiblingIndex();
-			for (int i = 0; i < other.gameObject.transform.parent.GetChildCount(); i++)
+			for (int i = other.gameObject.transform.parent.GetChildCount() - 1; i >= 0; i--)
 			{
 				if (num != i)
 				{

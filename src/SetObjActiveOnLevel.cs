@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -83,7 +84,7 @@ public class SetObjActiveOnLevel : MonoBehaviour
     {
         // Orders children by the first number in their name; a name with no digits throws in
         // int.Parse, and two equal numbers throw in Add.
-        System.Collections.Generic.Dictionary<int, Transform> map = new System.Collections.Generic.Dictionary<int, Transform>();
+        System.Collections.Generic.SortedDictionary<int, Transform> map = new System.Collections.Generic.SortedDictionary<int, Transform>();
 
         for (int n = 0; n < transform.childCount; n++)
         {
@@ -94,9 +95,9 @@ public class SetObjActiveOnLevel : MonoBehaviour
             map.Add(id, child);
         }
 
-        // Walking from the highest id down and moving each to the front leaves ids ascending; ids
-        // must be exactly 0..childCount-1 or the lookup throws.
-        for (int n = transform.childCount - 1; n >= 0; n--)
-            map[n].SetAsFirstSibling();
+        // Walking from the highest id down and moving each to the front leaves ids ascending,
+        // whether they count from 0 or from 1.
+        foreach (Transform child in map.Values.Reverse())
+            child.SetAsFirstSibling();
     }
 }

@@ -42,6 +42,7 @@ public class SkipLevelButton : MonoBehaviour {
 
     private void OnDisable()
     {
+        skipLevelButton.onClick.RemoveListener(MIBEVO_Show.Instance.ShowIncentivized);
         MIBEVO_Show.IncentivizedComplited -= NextLevel;
     }
 }

@@ -167,13 +167,13 @@ public class TaskController : MonoBehaviour
     {
     }
 
-    [ContextMenu("Complete Mission")]
     public void CompleteMission(float delay)
     {
         // Delegates by name to the parameterless overload after the delay.
         Invoke("CompleteMission", delay);
     }
 
+    [ContextMenu("Complete Mission")]
     public void CompleteMission()
 	{
         // Throws if nothing subscribed to MissionCompleted.

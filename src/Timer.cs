@@ -37,26 +37,28 @@ public class Timer : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds another subscription, so repeated starts call OnTimeRunOut several times.
+    /// Subscribes OnTimeRunOut once, however often the timer is started.
     /// </summary>
     public void StartTimer(int timeRunOut)
     {
         timerText.gameObject.SetActive(true);
         timerObj.SetActive(true);
         timerActive = true;
+        TimeRunOut -= OnTimeRunOut;
         TimeRunOut += OnTimeRunOut;
         StartCountDown(timeRunOut);
     }
 
     /// <summary>
-    /// Clearing timerActive makes the running countdown exit on its next tick without firing
-    /// TimeRunOut.
+    /// Ends the running countdown at once, so it never fires TimeRunOut and a later start runs
+    /// alone.
     /// </summary>
     public void StopTimer()
     {
         timerText.gameObject.SetActive(true);
         timerObj.SetActive(false);
         timerActive = false;
+        StopAllCoroutines();
     }
 
     void PlayerCompletedMission()

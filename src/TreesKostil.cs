@@ -4,11 +4,13 @@ public class TreesKostil : MonoBehaviour {
 	public Transform treesContainer;
 	public GameObject log;
 	void Start () {
-		// The list includes this object's own Transform. Every entry gets its colliders disabled
-		// and is moved under a new "Tree N" parent.
+		// The list includes this object's own Transform, which is skipped. Every other entry gets
+		// its colliders disabled and is moved under a new "Tree N" parent.
 		Transform[] childTransforms = gameObject.GetComponentsInChildren<Transform>();
 		int kostil = 0;
 		foreach(var childTransform in childTransforms){
+			if(childTransform == transform)
+				continue;
 			
 			Collider[] childColliders = childTransform.GetComponentsInChildren<Collider>();
 			if(childColliders.Length >0){

@@ -11,8 +11,11 @@ public Vector3 oldVelosVector3 = new Vector3();
 public float RangeLimitChange = 0.5f;
 public float downChange = 0.9f;
 	private void OnEnable () {
-		
+		oldVelosVector3 = SelfRigidbody.velocity;
 		StartCoroutine(updte());
+	}
+	private void OnDisable () {
+		StopAllCoroutines();
 	}
 	/// <summary>
 	/// Compares velocity across a physics step. A jump above RangeLimitChange is replaced by a
@@ -21,7 +24,6 @@ public float downChange = 0.9f;
 	IEnumerator updte(){
 		while(true){
 			curentVelosVector3 = SelfRigidbody.velocity;
-			yield return new WaitForFixedUpdate();
 			float DistansDelta = Vector3.Distance(oldVelosVector3 , curentVelosVector3);
 			if(DistansDelta > RangeLimitChange){
 				// With limit 0.5 and factor 0.9, a change of 0.7 gives old×0.9 and a change of 1.2

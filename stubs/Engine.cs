@@ -127,7 +127,7 @@ internal static class Engine
         if (on != mb.m_On) { mb.m_On = on; Call(mb, on ? "OnEnable" : "OnDisable"); }
         if (!go.activeInHierarchy) StopAll(mb);
     }
-    static void StopAll(MonoBehaviour mb) { foreach (var c in coroutines) if (c.owner == (object)mb) c.done = true; }
+    internal static void StopAll(MonoBehaviour mb) { foreach (var c in coroutines) if (c.owner == (object)mb) c.done = true; }
 
     internal static void DestroyNow(Object o)
     {

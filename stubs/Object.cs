@@ -180,6 +180,7 @@ public class MonoBehaviour : Behaviour
         if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
         return StartCoroutine((IEnumerator)m.Invoke(this, null));
     }
+    public void StopAllCoroutines() => Engine.StopAll(this);
     public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.time + time, Engine.frame));
 }
 

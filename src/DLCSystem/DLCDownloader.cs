@@ -108,6 +108,10 @@ namespace DLCSystem
 
             cancelled = false;
 
+            if (client != null)
+            {
+                client.Dispose();
+            }
             client = new WebClient();
             client.DownloadFileAsync(new Uri(uri), savePath + "/" + fileName);
             downloading = true;
@@ -131,7 +135,7 @@ namespace DLCSystem
                     progressText.text = progress.ToString() + "% ";
                 }
 
-                if (showBytes)
+                if (showBytes && bytesText != null)
                 {
                     bytesText.text = "Recieved : " + bytes + " kb";
                 }
@@ -205,7 +209,7 @@ namespace DLCSystem
                     progressText.text = p.ToString() + "% ";
                 }
 
-                if (showBytes)
+                if (showBytes && bytesText != null)
                 {
                     bytesText.text = "Unpacking...";
                 }
@@ -234,6 +238,8 @@ namespace DLCSystem
             }
             else {
                 Debug.Log("Download error! Info: " + e.Error.ToString());
+                this.downloading = false;
+                Open();
 
                 File.Delete(Path.Combine(savePath, fileName));
 
@@ -251,7 +257,10 @@ namespace DLCSystem
 
         void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            this.progress = (float)((e.BytesReceived * 100) / e.TotalBytesToReceive);
+            if (e.TotalBytesToReceive > 0)
+            {
+                this.progress = (float)((e.BytesReceived * 100) / e.TotalBytesToReceive);
+            }
             this.bytes = (e.BytesReceived / 1000) + " / " + (e.TotalBytesToReceive / 1000);
         }
 
@@ -334,7 +343,7 @@ namespace DLCSystem
 
             if (progressBar != null)
             {
-                progressBar.value = 1f;
+                progressBar.value = 100f;
             }
 
             if (progressText != null)
@@ -342,7 +351,7 @@ namespace DLCSystem
                 progressText.text = "100% ";
             }
 
-            if (showBytes)
+            if (showBytes && bytesText != null)
             {
                 bytesText.text = "Completed!";
             }

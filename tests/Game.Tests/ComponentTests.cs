@@ -22,13 +22,6 @@ public class ComponentTests
         return parent.Cast<Transform>().Select(t => t.name).ToArray();
     }
 
-    // A body samples its velocity on one step and compares it on the next.
-    static void Step()
-    {
-        StandIn.Frame();
-        StandIn.Frame();
-    }
-
     [Fact]
     public void TreesGetALogEachAndBreakOnceWhenHit()
     {
@@ -41,8 +34,9 @@ public class ComponentTests
         kostil.treesContainer = forest;
         kostil.log = Make("Log");
         StandIn.Frame();
-        Assert.Equal(new[] { "Tree 0", "Tree 1" }, Names(forest));
-        Assert.Equal(new[] { "Pine", "Log(Clone)" }, Names(forest.GetChild(1)));
+        Assert.Equal(new[] { "Tree 0" }, Names(forest));
+        Assert.Equal(new[] { "Pine", "Log(Clone)" }, Names(forest.GetChild(0)));
+        Assert.Null(trees.transform.parent);
 
         GameObject blade = Make("Blade");
         ObjectBreaker breaker = blade.AddComponent<ObjectBreaker>();
@@ -56,6 +50,15 @@ public class ComponentTests
         Assert.Equal(2000, pine.GetComponent<Rigidbody>().mass);
         Assert.Equal(new[] { "Log(Clone)" }, Names(pine.transform));
         Assert.Equal(1, closed);
+
+        GameObject grove = Make("Grove");
+        foreach (string name in new[] { "Birch", "Oak", "Elm", "Ash" })
+            Make(name, grove.transform);
+        GameObject oak = grove.transform.GetChild(1).gameObject;
+        oak.tag = "Tree";
+        blade.SendMessage("OnTriggerEnter", oak.AddComponent<BoxCollider>());
+        Assert.Equal(new[] { "Oak" }, Names(grove.transform));
+        Assert.Equal(new[] { "Ash", "Elm", "Birch" }, Names(oak.transform));
         StandIn.Wait(4.9f);
         Assert.NotNull(pine.GetComponent<Rigidbody>());
         StandIn.Wait(0.2f);
@@ -64,31 +67,36 @@ public class ComponentTests
     }
 
     [Fact]
-    public void BodiesDampVelocityJumps()
+    public void BodiesDampVelocityJumpsOnEachStepWhileEnabled()
     {
         Play.Start();
-        GameObject bot = Make("Bot"), log = Make("Log", null, false);
-        Damps(bot.AddComponent<Rigidbody>(), () => bot.AddComponent<KostilBody>());
-        Damps(log.AddComponent<Rigidbody>(), () =>
-        {
-            log.AddComponent<kostilBody>().SelfRigidbody = log.GetComponent<Rigidbody>();
-            log.SetActive(true);
-        });
+        GameObject bot = Make("Bot", null, false), log = Make("Log", null, false);
+        bot.AddComponent<Rigidbody>();
+        Damps(bot.AddComponent<KostilBody>());
+        log.AddComponent<kostilBody>().SelfRigidbody = log.AddComponent<Rigidbody>();
+        Damps(log.GetComponent<kostilBody>());
     }
 
-    static void Damps(Rigidbody body, System.Action enable)
+    static void Damps(MonoBehaviour kostil)
     {
-        enable();
-        StandIn.Frame();
+        Rigidbody body = kostil.GetComponent<Rigidbody>();
+        body.velocity = new Vector3(2, 0, 0);
+        kostil.gameObject.SetActive(true);
         float After(float speed)
         {
             body.velocity = new Vector3(speed, 0, 0);
-            Step();
+            StandIn.Frame();
             return body.velocity.x;
         }
-        Assert.Equal(0.3f, After(0.3f), 4);
-        Assert.Equal(0.3f * 0.9f, After(1), 4);
-        Assert.Equal(0.27f * 0.81f, After(2), 4);
+        Assert.Equal(2, After(2));
+        Assert.Equal(2.3f, After(2.3f), 4);
+        Assert.Equal(2.3f * 0.9f, After(3), 4);
+        Assert.Equal(2.07f * 0.81f, After(4), 4);
+
+        kostil.enabled = false;
+        Assert.Equal(9, After(9));
+        kostil.enabled = true;
+        Assert.Equal(9 * 0.9f, After(9.7f), 4);
     }
 
     [Fact]
@@ -102,17 +110,17 @@ public class ComponentTests
         StandIn.Frame();
         Assert.Equal(new Vector3(1, 0.1f, 0), body.angularVelocity);
         body.angularVelocity = new Vector3(0, -5, 0);
-        Step();
+        StandIn.Frame();
         Assert.Equal(-0.1f, body.angularVelocity.y);
 
         kostil.isTrailer = true;
         kostil.carRigidbody = Make("Car").AddComponent<Rigidbody>();
         kostil.carRigidbody.velocity = new Vector3(3, 0, 0.004f);
-        Step();
+        StandIn.Frame();
         Assert.True(body.freezeRotation);
         Assert.Equal(Vector3.zero, body.angularVelocity);
         kostil.carRigidbody.velocity = new Vector3(0, 0, 2);
-        Step();
+        StandIn.Frame();
         Assert.False(body.freezeRotation);
 
         GameObject bot = Make("Bot");
@@ -126,7 +134,7 @@ public class ComponentTests
         Assert.Equal(-1, body.velocity.z);
         car.ChangeState(EvacuationState.Coupled);
         body.velocity = new Vector3(0.4f, 0, -2);
-        Step();
+        StandIn.Frame();
         Assert.Equal(new Vector3(0.4f, 0, -2), body.velocity);
     }
 
@@ -185,7 +193,8 @@ public class ComponentTests
         Assert.Equal(new[] { "Mission 0", "Mission 1", "Mission 2" }, levels.setActiveObj.Select(o => o.name));
         host.Run("menu Missions InstatuateSetActiveObj");
         Assert.Equal(Enumerable.Range(1, 15).Select(i => " (" + i + ")"), Names(holder.transform));
-        Assert.Equal(15, levels.setActiveObj.Length);
+        host.Run("menu Missions InitSetActiveObj");
+        Assert.Equal(Enumerable.Range(1, 15).Select(i => " (" + i + ")"), levels.setActiveObj.Select(o => o.name));
         host.Run("menu Missions DestroyOldMission");
         Assert.Equal(0, holder.transform.childCount);
     }
@@ -249,7 +258,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void TaskControllerMenusParseMissionsAndCompleteOnALaterFrame()
+    public void TaskControllerMenusParseMissionsAndCompleteTheMission()
     {
         Host host = Play.StartMission(1, 0);
         TaskController task = GameManager.instance.taskController;
@@ -263,8 +272,6 @@ public class ComponentTests
 
         int gold = PlayerData.Gold;
         Host.Menu("TaskController", "Complete Mission");
-        Assert.Equal(gold, PlayerData.Gold);
-        StandIn.Frame();
         Assert.Equal(gold + 500, PlayerData.Gold);
     }
 

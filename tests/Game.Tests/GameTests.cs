@@ -138,7 +138,10 @@ public class GameTests
             "click Canvas/LoseScreen/Restart", "wait 0.5", "enter Player LoseTrigger", "wait 2.1");
         Assert.NotNull(GameObject.Find("Canvas/SkipLevelPanel"));
 
-        host.Run("click Canvas/SkipLevelPanel/Skip", "wait 0.5");
+        GameManager.instance.skipLevelPanel.SetActive(false);
+        GameManager.instance.skipLevelPanel.SetActive(true);
+        string output = Play.Output(() => host.Run("click Canvas/SkipLevelPanel/Skip", "wait 0.5"));
+        Assert.Single(output.Split('\n'), line => line == "Rewarded ad shown");
         Assert.Equal(2, PlayerData.missionLevel);
         Assert.Equal(1, Time.timeScale);
         Assert.Contains("Hurry to the lake", Play.Screen);
@@ -179,11 +182,17 @@ public class GameTests
     }
 
     [Fact]
-    public void StoppedTimerNeverRunsOut()
+    public void StoppedTimerNeverRunsOutAndRestartsAlone()
     {
         Host host = Play.StartMission(1, 2);
-        GameManager.instance.timer.residualTime = 2;
-        GameManager.instance.timer.StopTimer();
+        Timer timer = GameManager.instance.timer;
+        timer.StopTimer();
+        timer.StartTimer(60);
+        host.Run("wait 1.01");
+        Assert.Contains("Canvas/Timers/Timer/TimerText: 00:59", Play.Screen);
+
+        timer.residualTime = 1;
+        timer.StopTimer();
         host.Run("wait 5");
 
         Assert.Null(GameObject.Find("Canvas/LoseScreen"));
@@ -324,14 +333,17 @@ public class GameTests
         host.Run("click Canvas/HUD/MapButton");
 
         Assert.Equal(0, Time.timeScale);
+        Camera camera = Object.FindObjectOfType<MapPopup>().MapCamera;
+        Assert.True(camera.enabled);
         Vector2 player = Play.Find<RectTransform>("Canvas/Map [X] /Back/PlayerMark").anchoredPosition;
         Vector2 target = Play.Find<RectTransform>("Canvas/Map [X] /Back/TargetMark").anchoredPosition;
-        Assert.Equal(RectTransformUtility.WorldToScreenPoint(Object.FindObjectOfType<MapPopup>().MapCamera, Play.Truck.transform.position), player);
+        Assert.Equal(RectTransformUtility.WorldToScreenPoint(camera, Play.Truck.transform.position), player);
         Assert.NotEqual(player, target);
         Assert.StartsWith("Map [X]", GameObject.Find("Canvas").transform.Find("Map [X] ").name);
 
         host.Run("click Canvas/Map [X] /Back/Close");
         Assert.Null(GameObject.Find("Canvas/Map [ ] /Back"));
+        Assert.False(camera.enabled);
         Assert.Equal(1, Time.timeScale);
     }
 

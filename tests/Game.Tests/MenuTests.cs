@@ -220,12 +220,22 @@ public class MenuTests
     }
 
     [Fact]
-    public void CancelledDownloadSaysCanceled()
+    public void CancelledDownloadSaysCanceledAndAFailedOneGivesTheMenuBack()
     {
         Host host = Play.Start();
-        host.Run("click Canvas/MainMenu/Play", "click Canvas/LevelPacks/DLC/Download", "click Canvas/LevelPacks/DLC/DownloadFrame/Cancel");
+        host.Run("click Canvas/MainMenu/Play");
+        DLCSystem.DLCDownloader downloader = Object.FindObjectOfType<DLCSystem.DLCDownloader>();
+        Button back = new GameObject("Back").AddComponent<Button>();
+        downloader.offButtons = new[] { back };
+        host.Run("click Canvas/LevelPacks/DLC/Download", "click Canvas/LevelPacks/DLC/DownloadFrame/Cancel");
         Play.WaitUntil(() => Play.Screen.Contains("Canvas/LevelPacks/DLC/BytesText: Canceled"));
+        Assert.NotNull(GameObject.Find("Canvas/LevelPacks/DLC/Download"));
 
+        string missing = "file://" + Path.Combine(Play.DataPath, "no_such_pack");
+        typeof(DLCSystem.DLCDownloader).GetField("uri", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(downloader, missing);
+        host.Run("click Canvas/LevelPacks/DLC/Download");
+        Assert.False(back.interactable);
+        Play.WaitUntil(() => back.interactable);
         Assert.NotNull(GameObject.Find("Canvas/LevelPacks/DLC/Download"));
     }
 
