@@ -245,23 +245,23 @@ public class GameManager : MonoBehaviour
 
         playerCar.view.GetComponent<RCCCarControllerV2>().brakeInput = 100f;
 
-        // The counter t is a shared field that is reset only when the loop ends, so a second
-        // rescue during the hold shares the remaining time instead of getting a fresh three
+        // The counter brakeHoldTime is a shared field that is reset only when the loop ends, so a
+        // second rescue during the hold shares the remaining time instead of getting a fresh three
         // seconds.
-        StartCoroutine(Awbreke());
+        StartCoroutine(HoldBrakes());
     }
 
-    float t;
+    float brakeHoldTime;
 
     /// <summary>
     /// Each frame for about three seconds of scaled time, it zeroes velocity and forces the brakes
     /// so the truck settles in place.
     /// </summary>
-    IEnumerator Awbreke()
+    IEnumerator HoldBrakes()
     {
-        while (t < 3)
+        while (brakeHoldTime < 3)
         {
-            t += Time.deltaTime;
+            brakeHoldTime += Time.deltaTime;
             playerCar.view.GetComponent<Rigidbody>().velocity = Vector3.zero;
             playerCar.view.GetComponent<RCCCarControllerV2>().brakeInput = 10000f;
             playerCar.view.GetComponent<RCCCarControllerV2>().Braking();
@@ -269,7 +269,7 @@ public class GameManager : MonoBehaviour
             yield return null;
         }
 
-        t = 0;
+        brakeHoldTime = 0;
         yield return null;
     }
 
@@ -347,17 +347,17 @@ public class GameManager : MonoBehaviour
             diffLockOnButton.SetActive(true);
             diffLockOffButton.SetActive(false);
         }
-        var temp = playerTransform.GetComponent<RCCCarControllerV2>();
+        var carController = playerTransform.GetComponent<RCCCarControllerV2>();
         if (diffLock == true)
         {
-            temp.automaticGear = true;
-            temp.difflock = false;
+            carController.automaticGear = true;
+            carController.difflock = false;
             diffLock = false;
         }
         else
         {
-            temp.automaticGear = false;
-            temp.difflock = true;
+            carController.automaticGear = false;
+            carController.difflock = true;
             diffLock = true;
         }
     }
@@ -379,25 +379,25 @@ public class GameManager : MonoBehaviour
             lowOnButton.SetActive(true);
             lowOffButton.SetActive(false);
         }
-        var temp = playerTransform.GetComponent<RCCCarControllerV2>();
+        var carController = playerTransform.GetComponent<RCCCarControllerV2>();
         if (lowGear == true)
         {
-            temp.automaticGear = true;
-            temp.engineTorque = temp.engineTorque / 2;
-            temp.maxspeed = temp.maxspeed * 2;
+            carController.automaticGear = true;
+            carController.engineTorque = carController.engineTorque / 2;
+            carController.maxspeed = carController.maxspeed * 2;
             lowGear = false;
         }
         else
         {
             // Resets to gear 0 only when the car is not in reverse.
-            if (!temp.reverseGear)
+            if (!carController.reverseGear)
             {
-                temp.currentGear = 0;
+                carController.currentGear = 0;
             }
 
-            temp.automaticGear = false;
-            temp.engineTorque = temp.engineTorque * 2;
-            temp.maxspeed = temp.maxspeed / 2;
+            carController.automaticGear = false;
+            carController.engineTorque = carController.engineTorque * 2;
+            carController.maxspeed = carController.maxspeed / 2;
             lowGear = true;
         }
     }
@@ -603,9 +603,9 @@ public class GameManager : MonoBehaviour
 
     public void Popup(string message)
     {
-        var ip = pull.Pop("Popup").GetComponent<InGamePopup>();
-        ip.Show(playerTransform.position, Color.white, message, 0);
+        var popup = pull.Pop("Popup").GetComponent<InGamePopup>();
+        popup.Show(playerTransform.position, Color.white, message, 0);
         // Lifts the popup 0.2 units along the player's local up axis.
-        ip.transform.Translate(0, 0.2f, 0, playerTransform);
+        popup.transform.Translate(0, 0.2f, 0, playerTransform);
     }
 }

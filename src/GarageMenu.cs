@@ -62,8 +62,8 @@ public class GarageMenu : MonoBehaviour
         Debug.Log(countCar);
         // If the menu's car type is not in the list, IndexOf returns -1 and the indexing that
         // follows throws.
-        var temp = CarList.FirstOrDefault(car => car.type == menu.carType);
-        numberCar = CarList.IndexOf(temp);
+        var selectedCar = CarList.FirstOrDefault(car => car.type == menu.carType);
+        numberCar = CarList.IndexOf(selectedCar);
         Debug.Log(numberCar);
         SetCurrentCar();
         ShowSelectCar();

@@ -32,7 +32,7 @@ public class KostilBody : MonoBehaviour
         currentVel = SelfRigidbody.velocity;
         oldVelosVector3 = SelfRigidbody.velocity;
 
-        StartCoroutine(updte());
+        StartCoroutine(UpdateVelocity());
     }
 
     void OnDisable()
@@ -40,19 +40,19 @@ public class KostilBody : MonoBehaviour
         StopAllCoroutines();
     }
 
-    IEnumerator updte()
+    IEnumerator UpdateVelocity()
     {
         while (true)
         {
             curentVelosVector3 = SelfRigidbody.velocity;
 
-            var distansDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
+            var distanceDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
             // A change above RangeLimitChange scales the previous velocity by downChange, and a
             // change above double the limit scales it by downChange twice; for example, with 0.9
             // that is 0.9 and 0.81.
-            if (distansDelta > RangeLimitChange)
+            if (distanceDelta > RangeLimitChange)
             {
-                if (distansDelta < RangeLimitChange * 2)
+                if (distanceDelta < RangeLimitChange * 2)
                 {
                     SelfRigidbody.velocity = new Vector3(oldVelosVector3.x * downChange, oldVelosVector3.y * downChange, oldVelosVector3.z * downChange);
                 }

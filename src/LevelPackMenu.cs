@@ -18,12 +18,12 @@ public class LevelPackMenu : MonoBehaviour {
 	public void CreateLevel()	{
 		// highestLevel is an inclusive zero-based index, so a value of 9 creates ten buttons.
 		for (int i = 0; i <= PlayerData.levelPackInformation.levelPackInfo[packId].highestLevel; i++) {
-			GameObject t = Instantiate(levelButtonPrefab);
-			t.GetComponent<Transform>().SetParent(levelButtonParent);
-			levelButtons.Add(t);
+			GameObject button = Instantiate(levelButtonPrefab);
+			button.GetComponent<Transform>().SetParent(levelButtonParent);
+			levelButtons.Add(button);
 			// Labels are one-based: mission 0 shows "mission 1".
-			t.transform.FindChild("Text").GetComponent<Text>().text = "mission "+ (i+1).ToString();
-			t.transform.localScale = Vector3.one;
+			button.transform.FindChild("Text").GetComponent<Text>().text = "mission "+ (i+1).ToString();
+			button.transform.localScale = Vector3.one;
 			// Indexing by i assumes levelButtons was empty before this loop.
 			levelButtons[i].GetComponent<LevelButton>().mission = i;
 			levelButtons[i].GetComponent<LevelButton>().pack = packId;
@@ -34,7 +34,7 @@ public class LevelPackMenu : MonoBehaviour {
 			});
 
 			// Each button gets a random cover, so covers differ every time the buttons are built.
-			t.transform.FindChild("Mask").GetChild(0).GetComponent<Image>().sprite = levelCovers[Random.Range(0,levelCovers.Count)];
+			button.transform.FindChild("Mask").GetChild(0).GetComponent<Image>().sprite = levelCovers[Random.Range(0,levelCovers.Count)];
 		}
 	}
 
@@ -48,24 +48,24 @@ public class LevelPackMenu : MonoBehaviour {
 
 		// Unlocks buttons 0 through currentHighestLevel, which must be below the button count.
 		// Debug builds unlock all of them.
-		int j = PlayerData.levelPackInformation.levelPackInfo [packId].currentHighestLevel;
+		int lastUnlocked = PlayerData.levelPackInformation.levelPackInfo [packId].currentHighestLevel;
 		if (Debug.isDebugBuild) {
-			j = levelButtons.Count - 1;
+			lastUnlocked = levelButtons.Count - 1;
 		}
 			// Everything is locked first and the unlocked range is then reopened, so a lower value
 			// locks buttons again.
 			for (int i = 0; i <= levelButtons.Count - 1; i++) {
 				levelButtons [i].transform.FindChild ("Mask").FindChild ("Lock").GetComponent<Image> ().enabled = true;
 				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = new Color (1, 1, 1, 0.5f);
-				Button temp = levelButtons [i].GetComponent<Button> ();
-				temp.interactable = false;
+				Button button = levelButtons [i].GetComponent<Button> ();
+				button.interactable = false;
 			}
 
-			for (int i = 0; i <= j; i++) {
+			for (int i = 0; i <= lastUnlocked; i++) {
 				levelButtons [i].transform.FindChild ("Mask").FindChild ("Lock").GetComponent<Image> ().enabled = false;
 				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
-				Button temp = levelButtons [i].GetComponent<Button> ();
-				temp.interactable = true;
+				Button button = levelButtons [i].GetComponent<Button> ();
+				button.interactable = true;
 			}
 			PlayerData.missionPack = packId;
 

@@ -10,7 +10,7 @@ public class LoggingTruckModification : Modifications {
 	{
 		rcc.engineTorque += engineModification;
 		rcc.brake += brakeModification;
-		Manipulator traktor = gameObject.GetComponent<Manipulator>();
-		traktor.sensitivity += steerModification/5f;
+		Manipulator manipulator = gameObject.GetComponent<Manipulator>();
+		manipulator.sensitivity += steerModification/5f;
 	}
 }

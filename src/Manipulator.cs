@@ -43,8 +43,8 @@ public class Manipulator : MonoBehaviour {
     private float unit3rotY;
     private float unit3rotX;
     private float craneDefaultVal;
-    private float handDefalutVal;
-    private float craneRotDefaitVal;
+    private float handDefaultVal;
+    private float craneRotDefaultVal;
     private float unit2def;
     private float unit4tdef;
     private float unit4bdef;
@@ -119,13 +119,13 @@ public class Manipulator : MonoBehaviour {
         rightRopeConfigurableJoint = rightRope.GetComponent<Joint>();
 
         if(craneRotUnit != null)
-            craneRotDefaitVal = craneRotUnit.localEulerAngles.y;
+            craneRotDefaultVal = craneRotUnit.localEulerAngles.y;
 
         if(craneUnit != null)
             craneDefaultVal = craneUnit.localEulerAngles.x;
 
         if(handUnit != null)
-            handDefalutVal = handUnit.transform.localPosition.z;
+            handDefaultVal = handUnit.transform.localPosition.z;
         
         rcc = GameManager.instance.playerTransform.gameObject.GetComponent<RCCCarControllerV2>();
         craneScollbar.revers = revers1;
@@ -163,7 +163,7 @@ public class Manipulator : MonoBehaviour {
         }
 
         if (rotCrane && craneRotScollbar.pressed) {
-            RotateTransformY(craneRotDefaitVal - crane3lim1, craneRotDefaitVal - crane3lim2, craneRotUnit, craneRotScollbar);
+            RotateTransformY(craneRotDefaultVal - crane3lim1, craneRotDefaultVal - crane3lim2, craneRotUnit, craneRotScollbar);
             StretchRope(0.5f);
         }
 

@@ -6,7 +6,7 @@ public class MonoPull : MonoBehaviour {
     public static MonoPull Instance;
 
     private Dictionary<string, List<PullNode>> hash;
-    private Dictionary<string, GameObject> aux;
+    private Dictionary<string, GameObject> templates;
 
     private class PullNode {
         public GameObject obj;
@@ -17,12 +17,12 @@ public class MonoPull : MonoBehaviour {
         Instance = this;
         
         hash = new Dictionary<string, List<PullNode>>();
-        aux = new Dictionary<string, GameObject>();
+        templates = new Dictionary<string, GameObject>();
         for (int i = 0; i < transform.childCount; i++) {
             Transform child = transform.GetChild(i);
                 
             hash.Add(child.name, new List<PullNode>());
-            aux.Add(child.name, child.GetChild(0).gameObject);
+            templates.Add(child.name, child.GetChild(0).gameObject);
             for (int j = 1; j < child.childCount; j++) {
                 hash[child.name].Add(new PullNode() { obj = child.GetChild(j).gameObject });
             }
@@ -52,8 +52,8 @@ public class MonoPull : MonoBehaviour {
     }
 
     private PullNode Extend(string key) {
-        GameObject obj = Instantiate(aux[key]);
-        obj.transform.SetParent(aux[key].transform.parent);
+        GameObject obj = Instantiate(templates[key]);
+        obj.transform.SetParent(templates[key].transform.parent);
 
         PullNode newNode = new PullNode() {obj = obj};
         hash[key].Add(newNode);

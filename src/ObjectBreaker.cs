@@ -22,14 +22,14 @@ public class ObjectBreaker : MonoBehaviour
 
 
 			// The hit object's siblings are moved under it so they move with the new body; walking
-			// from the last one down keeps the indexes still to visit, and num, in place.
-			var num = other.gameObject.transform.GetSiblingIndex();
+			// from the last one down keeps the indexes still to visit, and hitIndex, in place.
+			var hitIndex = other.gameObject.transform.GetSiblingIndex();
 			for (int i = other.gameObject.transform.parent.GetChildCount() - 1; i >= 0; i--)
 			{
-				if (num != i)
+				if (hitIndex != i)
 				{
-					Transform a = other.gameObject.transform.parent.GetChild(i);
-					a.SetParent(other.gameObject.transform);
+					Transform sibling = other.gameObject.transform.parent.GetChild(i);
+					sibling.SetParent(other.gameObject.transform);
 				}
 			}
 
@@ -37,7 +37,7 @@ public class ObjectBreaker : MonoBehaviour
 			// Adds a 2000 mass body, closes the winch through its button, then schedules cleanup.
 			otherRigidBody.mass = 2000;
 			winchButtonClose.onClick.Invoke();
-			StartCoroutine(Destroy(otherRigidBody,other.gameObject.GetComponent<Collider>()));
+			StartCoroutine(DestroyPhysicsLater(otherRigidBody,other.gameObject.GetComponent<Collider>()));
 		}
     }
 
@@ -45,7 +45,7 @@ public class ObjectBreaker : MonoBehaviour
 	/// After five seconds the Rigidbody and collider are both removed, leaving the tree where it
 	/// came to rest.
 	/// </summary>
-	IEnumerator Destroy(Rigidbody rb , Collider col){
+	IEnumerator DestroyPhysicsLater(Rigidbody rb , Collider col){
 		yield return new WaitForSeconds(5);
 		Destroy(rb);
 		Destroy(col);

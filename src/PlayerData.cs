@@ -16,7 +16,7 @@ public class PlayerData : MonoBehaviour
     public static int steeringType;
     public static bool isTutorialCompleted;
     public static bool menuSteeringChoose;
-    public static bool CrosPropmoShowed;
+    public static bool CrossPromoShowed;
     public static bool isLoadedFromGame; 
 
     public static System.Action OnGoldChanged;

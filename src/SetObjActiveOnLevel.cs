@@ -73,9 +73,9 @@ public class SetObjActiveOnLevel : MonoBehaviour
     {
         foreach (string s in Names)
         {
-            Transform temp = go.transform.Find(s);
-            if (temp)
-                GameObject.DestroyImmediate(temp.gameObject);
+            Transform child = go.transform.Find(s);
+            if (child)
+                GameObject.DestroyImmediate(child.gameObject);
         }
     }
 

@@ -235,36 +235,36 @@ public class TaskController : MonoBehaviour
     [ContextMenu("Parse Career Missions")]
     public void ParseCareerMissions()
     {
-        ParseMisisons(ref career);
+        ParseMissions(ref career);
     }
 
     /// <summary>
     /// Each line is comma separated: field 1 is the start point name, 2 the end point name, 8 the
     /// description; the names must match PointType members or Enum.Parse throws.
     /// </summary>
-    void ParseMisisons(ref Task[] ParseTasks)
+    void ParseMissions(ref Task[] ParseTasks)
     {
         if (missions == null)
             return;
 
         // Splits on newline only, so a trailing empty line becomes an entry and fails on field
         // access.
-        string[] temp = missions.text.Split('\n');
-        ParseTasks = new Task[temp.Length];
-        for (int i = 0; i < temp.Length; i++)
+        string[] lines = missions.text.Split('\n');
+        ParseTasks = new Task[lines.Length];
+        for (int i = 0; i < lines.Length; i++)
         {
             Task task = new Task();
-            string[] lines = temp[i].Split(',');
+            string[] fields = lines[i].Split(',');
 
-            string startPointName = lines[1];
-            string endPointName = lines[2];
+            string startPointName = fields[1];
+            string endPointName = fields[2];
 
             Transform startPoint = MP[(PointType)Enum.Parse(typeof(PointType), startPointName)];
             Transform endPoint = MP[(PointType)Enum.Parse(typeof(PointType), endPointName)];
 
             task.StartPosition = startPoint;
             task.FinishPosition = endPoint;
-            task.description = lines[8];
+            task.description = fields[8];
             ParseTasks[i] = task;
         }
     }
@@ -277,12 +277,12 @@ public class TaskController : MonoBehaviour
 
         // Empty lines are dropped; each remaining line sets the description of career entries in
         // order, field 1 holding the text.
-        string[] temp = Description.text.Split(System.Environment.NewLine.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = Description.text.Split(System.Environment.NewLine.ToCharArray(), System.StringSplitOptions.RemoveEmptyEntries);
         int c = 0;
-        foreach (var item in temp)
+        foreach (var line in lines)
         {
-            string[] lines = item.Split(',');
-            career[c].description = lines[1];
+            string[] fields = line.Split(',');
+            career[c].description = fields[1];
             c++;
         }
     }

@@ -22,7 +22,7 @@ public class TowController : MonoBehaviour
     private RCCCarControllerV2 rcc;
     public RCCUIDashboardButton towButton;
     private float damageTimer;
-    private float cullDownTimer;
+    private float coolDownTimer;
 
     private Text attachCarText;
 
@@ -34,7 +34,7 @@ public class TowController : MonoBehaviour
     void Start()
     {
         damageTimer = 5f;
-        cullDownTimer = 3f;
+        coolDownTimer = 3f;
         attachCarText = attachCar.GetComponentInChildren<Text>();
 
         towButton.CarDecouple += () => { if (CarDecoupled != null) CarDecoupled(); };
@@ -64,7 +64,7 @@ public class TowController : MonoBehaviour
         }
 
         damageTimer += Time.deltaTime;
-        cullDownTimer += Time.deltaTime;
+        coolDownTimer += Time.deltaTime;
         // Drops the coupling when the tow is switched off, the joint has lost its body, or the tow
         // is on but no longer marked coupled.
         if ((!rcc.towOn && joint1) || ((joint1) && joint1.connectedBody == null) || (rcc.towOn && !rcc.towCoupled && joint1))
@@ -78,7 +78,7 @@ public class TowController : MonoBehaviour
                 Destroy(joint1);
             
             // Restarting the cooldown blocks recoupling for 3 seconds after a release.
-            cullDownTimer = 0f;
+            coolDownTimer = 0f;
             rcc.towCoupled = false;
             return;
         }
@@ -91,7 +91,7 @@ public class TowController : MonoBehaviour
             attachCar.interactable = true;
             attachCarText.text = ATTACH;
 
-            if (cullDownTimer > 3f && canAttach)
+            if (coolDownTimer > 3f && canAttach)
             {
                 canAttach = false;
                 rcc.towCoupled = true;

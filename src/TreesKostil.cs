@@ -7,7 +7,7 @@ public class TreesKostil : MonoBehaviour {
 		// The list includes this object's own Transform, which is skipped. Every other entry gets
 		// its colliders disabled and is moved under a new "Tree N" parent.
 		Transform[] childTransforms = gameObject.GetComponentsInChildren<Transform>();
-		int kostil = 0;
+		int treeNumber = 0;
 		foreach(var childTransform in childTransforms){
 			if(childTransform == transform)
 				continue;
@@ -19,14 +19,14 @@ public class TreesKostil : MonoBehaviour {
 				}
 			}
 			
-			GameObject par = new GameObject("Tree "+kostil++);
-			par.transform.position = new Vector3(childTransform.transform.position.x , childTransform.transform.position.y ,childTransform.transform.position.z);
+			GameObject tree = new GameObject("Tree "+treeNumber++);
+			tree.transform.position = new Vector3(childTransform.transform.position.x , childTransform.transform.position.y ,childTransform.transform.position.z);
 			// One log copy is placed at each tree's position, rotated -90 degrees on X, and shares
 			// that tree's parent.
-			var instantedLog = Instantiate(log,par.transform.position, Quaternion.Euler(-90f,0f,0f));
-			par.transform.SetParent(treesContainer);
-			childTransform.transform.SetParent(par.transform);
-			instantedLog.transform.SetParent(par.transform);
+			var instantiatedLog = Instantiate(log,tree.transform.position, Quaternion.Euler(-90f,0f,0f));
+			tree.transform.SetParent(treesContainer);
+			childTransform.transform.SetParent(tree.transform);
+			instantiatedLog.transform.SetParent(tree.transform);
 		}
 
 	}

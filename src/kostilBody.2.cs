@@ -12,7 +12,7 @@ public float RangeLimitChange = 0.5f;
 public float downChange = 0.9f;
 	private void OnEnable () {
 		oldVelosVector3 = SelfRigidbody.velocity;
-		StartCoroutine(updte());
+		StartCoroutine(UpdateVelocity());
 	}
 	private void OnDisable () {
 		StopAllCoroutines();
@@ -21,14 +21,14 @@ public float downChange = 0.9f;
 	/// Compares velocity across a physics step. A jump above RangeLimitChange is replaced by a
 	/// damped copy of the old velocity.
 	/// </summary>
-	IEnumerator updte(){
+	IEnumerator UpdateVelocity(){
 		while(true){
 			curentVelosVector3 = SelfRigidbody.velocity;
-			float DistansDelta = Vector3.Distance(oldVelosVector3 , curentVelosVector3);
-			if(DistansDelta > RangeLimitChange){
+			float distanceDelta = Vector3.Distance(oldVelosVector3 , curentVelosVector3);
+			if(distanceDelta > RangeLimitChange){
 				// With limit 0.5 and factor 0.9, a change of 0.7 gives old×0.9 and a change of 1.2
 				// gives old×0.81.
-				if(DistansDelta < RangeLimitChange*2){
+				if(distanceDelta < RangeLimitChange*2){
 					SelfRigidbody.velocity = new Vector3( oldVelosVector3.x* downChange, oldVelosVector3.y* downChange, oldVelosVector3.z* downChange);
 				}else{
 					SelfRigidbody.velocity = new Vector3( oldVelosVector3.x* downChange* downChange, oldVelosVector3.y* downChange* downChange, oldVelosVector3.z* downChange* downChange);
