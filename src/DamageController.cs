@@ -16,12 +16,10 @@ public class DamageController : MonoBehaviour
         carEv = FindObjectOfType<CarEvacuation>();
         durability = collisionsCount;
 
-        int index = -1;
         for (int i = 0; i < levels.Length; i++)
         {
             if (PlayerData.missionLevel == levels[i])
             {
-                index = i;
                 damageActive = true;
                 damageText.text = durability + "/" + collisionsCount;
                 carEv.CollisionHappened += HandleDamage;

@@ -267,7 +267,6 @@ public class Manipulator : MonoBehaviour {
             lerp = Mathf.Lerp(handUnit.transform.localEulerAngles.x, handUnit.transform.localEulerAngles.x - angle,
                 Time.deltaTime * sensitivity);
 
-        float newUnit2 = ClampAngle(unit2def, unit2def - angle, unit2def + angle);
         if (lerp != 0) {
             handUnit.localRotation = Quaternion.Euler(lerp, handUnit.localEulerAngles.y, handUnit.localEulerAngles.z);
             playSound = true;
@@ -353,8 +352,7 @@ public class Manipulator : MonoBehaviour {
     }
     
     private void CraneRotStik(){
-        float newUnit3rotY = 0;
-        newUnit3rotY = ClampAngle(newUnit3rotY, rotTransformY -90f,   rotTransformY +90f);
+        float newUnit3rotY = ClampAngle(0, rotTransformY -90f,   rotTransformY +90f);
         if(newUnit3rotY != 0){
         craneRotUnit.transform.localRotation = Quaternion.Euler(0, newUnit3rotY, 0);
         playSound = true;

@@ -31,8 +31,7 @@ public class MissionaPoints : MonoBehaviour
         for (int i = 0; i < transform.childCount; i++)
         {
             Transform t = transform.GetChild(i);
-            string key = string.Empty;
-            key = Regex.Match(t.name, "[0-9]+").Value;            
+            string key = Regex.Match(t.name, "[0-9]+").Value;            
             Points.Add(key, t);
             points.Add(t);
         }

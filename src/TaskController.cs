@@ -57,7 +57,6 @@ public class TaskController : MonoBehaviour
     public int              ID = 0;
 
     public GameObject       TutorialGO;
-    Vector3 tmpVect3 = new Vector3();
 
     private int              currentTreesChoped = 0;
     private int              currentTreeDelivered = 0;

@@ -24,9 +24,9 @@ public class TowGear : MonoBehaviour {
 	/// 0 returns to automatic gearing; 1 forces manual gear 1 with reverse set.
 	/// </summary>
 	private void ChangeGear(float val){
-		int tr_val = Mathf.RoundToInt(val);
-		Debug.Log(Mathf.RoundToInt(tr_val));
-		if(Mathf.RoundToInt(tr_val) == 0){
+		int gear = Mathf.RoundToInt(val);
+		Debug.Log(gear);
+		if(gear == 0){
 			gearBoxScrollbar.value = 0;
 			rcc.changingGear = false;
 			rcc.automaticGear = true;

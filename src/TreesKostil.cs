@@ -20,12 +20,12 @@ public class TreesKostil : MonoBehaviour {
 			}
 			
 			GameObject tree = new GameObject("Tree "+treeNumber++);
-			tree.transform.position = new Vector3(childTransform.transform.position.x , childTransform.transform.position.y ,childTransform.transform.position.z);
+			tree.transform.position = childTransform.position;
 			// One log copy is placed at each tree's position, rotated -90 degrees on X, and shares
 			// that tree's parent.
 			var instantiatedLog = Instantiate(log,tree.transform.position, Quaternion.Euler(-90f,0f,0f));
 			tree.transform.SetParent(treesContainer);
-			childTransform.transform.SetParent(tree.transform);
+			childTransform.SetParent(tree.transform);
 			instantiatedLog.transform.SetParent(tree.transform);
 		}
 

@@ -259,7 +259,7 @@ namespace DLCSystem
         {
             if (e.TotalBytesToReceive > 0)
             {
-                this.progress = (float)((e.BytesReceived * 100) / e.TotalBytesToReceive);
+                this.progress = (e.BytesReceived * 100) / e.TotalBytesToReceive;
             }
             this.bytes = (e.BytesReceived / 1000) + " / " + (e.TotalBytesToReceive / 1000);
         }
