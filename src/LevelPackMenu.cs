@@ -63,7 +63,7 @@ public class LevelPackMenu : MonoBehaviour {
 
 			for (int i = 0; i <= lastUnlocked; i++) {
 				levelButtons [i].transform.FindChild ("Mask").FindChild ("Lock").GetComponent<Image> ().enabled = false;
-				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = new Color (1, 1, 1, 1);
+				levelButtons [i].transform.FindChild ("Mask").FindChild ("ImageCar").GetComponent<Image> ().color = Color.white;
 				Button button = levelButtons [i].GetComponent<Button> ();
 				button.interactable = true;
 			}
