@@ -241,7 +241,7 @@ public class TaskController : MonoBehaviour
     /// Each line is comma separated: field 1 is the start point name, 2 the end point name, 8 the
     /// description; the names must match PointType members or Enum.Parse throws.
     /// </summary>
-    void ParseMissions(ref Task[] ParseTasks)
+    void ParseMissions(ref Task[] parsedTasks)
     {
         if (missions == null)
             return;
@@ -249,7 +249,7 @@ public class TaskController : MonoBehaviour
         // Splits on newline only, so a trailing empty line becomes an entry and fails on field
         // access.
         string[] lines = missions.text.Split('\n');
-        ParseTasks = new Task[lines.Length];
+        parsedTasks = new Task[lines.Length];
         for (int i = 0; i < lines.Length; i++)
         {
             Task task = new Task();
@@ -264,7 +264,7 @@ public class TaskController : MonoBehaviour
             task.StartPosition = startPoint;
             task.FinishPosition = endPoint;
             task.description = fields[8];
-            ParseTasks[i] = task;
+            parsedTasks[i] = task;
         }
     }
 
