@@ -45,7 +45,6 @@ public class Manipulator : MonoBehaviour {
     private float craneDefaultVal;
     private float handDefaultVal;
     private float craneRotDefaultVal;
-    private float unit2def;
     private float unit4tdef;
     private float unit4bdef;
     private float rotTransformY;
